@@ -100,16 +100,17 @@ namespace PriveRia
             if (count >= 12)
             {
                 char[] bse = new char[lenght];
-                // Long ids take half the width from the start and half from position 9. With the
-                // default 6 that is characters 0-2 and 9-11.
+                // Long ids take half the width from the start and half from position 9, an odd
+                // width taking the extra character from the start. With the default 6 that is
+                // characters 0-2 and 9-11.
                 int half = lenght/2;
-                for (int i = 0; i < half; i++)
+                for (int i = 0; i < lenght - half; i++)
                 {
                     bse[i] = ret.ToCharArray()[i];
                 }
                 for (int i = 0; i < half; i++)
                 {
-                    bse[half + i] = ret.ToCharArray()[9 + i];
+                    bse[lenght - half + i] = ret.ToCharArray()[9 + i];
                 }
 
                 var bseid = int.Parse(new string(bse), NumberStyles.HexNumber);
@@ -129,7 +130,8 @@ namespace PriveRia
             }
             else if (count > lenght && count < 12)
             {
-                int ost = count - lenght;
+                // Where the head alone fills the width, no tail is taken.
+                int ost = Math.Min(count - lenght, lenght);
                 char[] arr = new char[lenght];
 
                 for (int i = 0; i < ost; i++)
@@ -168,8 +170,9 @@ namespace PriveRia
 
                     long number;
                     // Parsing is done in the invariant hex style. More than 16 hex digits overflow
-                    // a long, so the else branch keeps only the first 16.
-                    bool success = long.TryParse(id, NumberStyles.HexNumber, ci, out number);
+                    // a long, and 16 whose first digit is 8 or more read as negative, so the else
+                    // branch keeps only the leading digits that fit.
+                    bool success = long.TryParse(id, NumberStyles.HexNumber, ci, out number) && number >= 0;
 
                 if (success)
                 {
@@ -182,6 +185,8 @@ namespace PriveRia
                     // Substring(0, 16) needs at least 16 characters. Ids of 12 to 15 characters
                     // that fail to parse throw here.
                     number = long.Parse(Onlynumber, NumberStyles.HexNumber);
+                    if (number < 0)
+                        number = long.Parse(id.Substring(0, 15), NumberStyles.HexNumber);
                 }
 
                 ret = Convert32(number);
@@ -267,7 +272,7 @@ namespace PriveRia
                     {
                         ret = "00000" + ConverterBase.Base[numb].ToString();
                     }
-                    else if (numb < 39135393)
+                    else
                     {
                         int res = numb;
                         int num = numb;
@@ -303,7 +308,7 @@ namespace PriveRia
             return ret;
         }
         /// <summary>
-        /// Long overload. Unlike the int one, it also encodes offsets of 33^5 and above.
+        /// Long overload of the same encoding.
         /// </summary>
         public static string Convert32(long numb = 0)
         {

@@ -58,8 +58,7 @@ namespace PriveRia
             b16_3 = Convert.ToString(arrbytes[2], 16);
 
             b16bse = b16 + b16_2 + b16_3;
-            b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16);
-            // Substring(Length - 6) throws if the sum has fewer than 6 hex digits.
+            b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16).PadLeft(6, '0');
             b16bse = b16bse.Substring(b16bse.Length - 6, 6);
 
             return starterBytes + b16bse;
@@ -112,23 +111,19 @@ namespace PriveRia
             b16_3 = Convert.ToString(arrbytes[2], 16);
 
             b16bse = b16 + b16_2 + b16_3;
-            b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16);
+            b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16).PadLeft(6, '0');
             b16bse = b16bse.Substring(b16bse.Length - 6, 6);
             // Only the first call after startup may raise the baseline to the current value.
-            if (id == 1)
+            if (Interlocked.CompareExchange(ref id, 2, 1) == 1)
             {
-                id++;
                 if (long.Parse(starterTime + b16bse, NumberStyles.HexNumber) > long.Parse(bse, NumberStyles.HexNumber))
                     bse = starterTime + b16bse;
             }
             string result = GenerateCode.FromId(Convert.ToString(Math.Abs(long.Parse(starterTime + b16bse, NumberStyles.HexNumber) - long.Parse(bse, NumberStyles.HexNumber)) + Thread.CurrentThread.ManagedThreadId, 16));
 
-            // A repeated code gets a leading "0" and is not stored. A second repeat of the same
-            // code yields the same "0" result again.
-            if (rets.ContainsKey(result))
+            // A repeated code gets leading "0"s until it is new, and is stored.
+            while (!rets.TryAdd(result, null))
                 result = "0" + result;
-            else
-                rets.TryAdd(result, null);
 
             return result;
         }
@@ -163,22 +158,19 @@ namespace PriveRia
             b16_3 = Convert.ToString(arrbytes[2], 16);
 
             b16bse = b16 + b16_2 + b16_3;
-            b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16);
+            b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16).PadLeft(length, '0');
             b16bse = b16bse.Substring(b16bse.Length - length, length);
 
-            if (id == 1)
+            if (Interlocked.CompareExchange(ref id, 2, 1) == 1)
             {
-                id++;
                 if (long.Parse(starterTime + b16bse, NumberStyles.HexNumber) > long.Parse(bse, NumberStyles.HexNumber))
                     bse = starterTime + b16bse;
             }
 
             string result = GenerateCode.FromIdL(Convert.ToString(Math.Abs(long.Parse(starterTime + b16bse, NumberStyles.HexNumber) - long.Parse(bse, NumberStyles.HexNumber)) + Thread.CurrentThread.ManagedThreadId, 16),length);
 
-            if (rets.ContainsKey(result))
+            while (!rets.TryAdd(result, null))
                 result = "0" + result;
-            else
-                rets.TryAdd(result, null);
 
             return result;
         }
@@ -214,24 +206,22 @@ namespace PriveRia
 
             b16bse = b16 + b16_2 + b16_3;
             b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16);
-            if (id == 1)
+            if (Interlocked.CompareExchange(ref id, 2, 1) == 1)
             {
-                id++;
-                if (BigInteger.Parse(starterTime + b16bse, NumberStyles.HexNumber) > BigInteger.Parse(bse, NumberStyles.HexNumber))
+                // A leading "0" keeps a first hex digit of 8 or more from reading as a sign.
+                if (BigInteger.Parse("0" + starterTime + b16bse, NumberStyles.HexNumber) > BigInteger.Parse("0" + bse, NumberStyles.HexNumber))
                     bse = starterTime + b16bse;
             }
 
-            BigInteger number = BigInteger.Parse(starterTime + b16bse, NumberStyles.HexNumber);
+            BigInteger number = BigInteger.Parse("0" + starterTime + b16bse, NumberStyles.HexNumber);
             number = BigInteger.Abs(number);
 
             number = number + (BigInteger)Thread.CurrentThread.ManagedThreadId;
 
             string result = GenerateCode.ForPharms(number.ToString());
 
-            if (rets.ContainsKey(result))
+            while (!rets.TryAdd(result, null))
                 result = "0" + result;
-            else
-                rets.TryAdd(result, null);
 
             return "_" + result;
         }

@@ -42,6 +42,19 @@ namespace PriveRia.Tests
         }
 
         [Fact]
+        public void FromIdLTakesOnlyTheHeadWhenItFillsTheWidth()
+        {
+            // Eleven characters at width 5: the first five already fill the code.
+            Assert.Equal("31", GenerateCode.FromIdL("00064FFFFFF", 5));
+        }
+
+        [Fact]
+        public void ForPharmsKeepsFifteenDigitsWhenSixteenSetTheSignBit()
+        {
+            Assert.Equal("BDCNDM7D6HAJ", GenerateCode.ForPharms("8000000000000000"));
+        }
+
+        [Fact]
         public void Convert32EncodesSmallPlainAndLargeNumbers()
         {
             Assert.Equal("f", GenerateCode.Convert32(15));
