@@ -21,7 +21,9 @@ namespace PriveRia.Tests
             var pixels = new byte[image.Width * image.Height * 4];
             image.CopyPixelDataTo(pixels);
             var source = new RGBLuminanceSource(pixels, image.Width, image.Height, RGBLuminanceSource.BitmapFormat.RGBA32);
-            return new BarcodeReaderGeneric().Decode(source)?.Text;
+            // The images hold only the code and its margin, so they are read as pure barcodes; the
+            // general finder misses a few valid codes.
+            return new BarcodeReaderGeneric { Options = { PureBarcode = true } }.Decode(source)?.Text;
         }
 
         private static string DecodeFile(string path)
