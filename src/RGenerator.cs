@@ -15,14 +15,14 @@ namespace PriveRia
     {
         /// <summary>
         /// Static fields initialize in textual order. The interface list and id must already exist
-        /// when bse runs Start().
+        /// when Start() sets baseline.
         /// </summary>
-        public static NetworkInterface[] ni = NetworkInterface.GetAllNetworkInterfaces();
+        public static NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
         public static long id = 0;
 
-        public static string bse = Start();
-        public static ConcurrentDictionary<byte[], int?> rndbts = new ConcurrentDictionary<byte[], int?>();
-        public static ConcurrentDictionary<string, int?> rets = new ConcurrentDictionary<string, int?>();
+        public static string baseline = Start();
+        public static ConcurrentDictionary<byte[], int?> randomBytes = new ConcurrentDictionary<byte[], int?>();
+        public static ConcurrentDictionary<string, int?> issuedCodes = new ConcurrentDictionary<string, int?>();
         
         /// <summary>
         /// Sets id to 1 and builds a 12-hex-digit baseline: the last 6 hex digits of the Unix time
@@ -34,13 +34,13 @@ namespace PriveRia
 
             long tb = 0;
 
-            foreach (NetworkInterface netInt in ni)
+            foreach (NetworkInterface netInt in interfaces)
             {
                 tb += netInt.GetIPv4Statistics().BytesReceived;
             }
 
             string starterTime = Convert.ToString(DateTimeOffset.Now.ToUnixTimeMilliseconds(), 16);
-            string starterBytes = starterTime.Substring(starterTime.Length - 6, 6);
+            string starterTimeDigits = starterTime.Substring(starterTime.Length - 6, 6);
             Random rndbytes = new Random();
             byte[] arrbytes = new byte[3];
             rndbytes.NextBytes(arrbytes);
@@ -61,21 +61,21 @@ namespace PriveRia
             b16bse = Convert.ToString((long.Parse(b16bse, NumberStyles.HexNumber) + tb), 16).PadLeft(6, '0');
             b16bse = b16bse.Substring(b16bse.Length - 6, 6);
 
-            return starterBytes + b16bse;
+            return starterTimeDigits + b16bse;
         }
 
         /// <summary>
         /// Keys compare by array reference, so only the same array instance counts as already
         /// present. In that case it is refilled in place.
         /// </summary>
-        private static byte[] TryAddrndbts(byte[] arr)
+        private static byte[] TryAddRandomBytes(byte[] arr)
         {
             Random rndbytes = new Random();
 
-            if (rndbts.ContainsKey(arr))
+            if (randomBytes.ContainsKey(arr))
                 rndbytes.NextBytes(arr);
             else
-                rndbts.TryAdd(arr, null);
+                randomBytes.TryAdd(arr, null);
 
             return arr;
         }
@@ -88,7 +88,7 @@ namespace PriveRia
         {
             long tb = 0;
 
-            foreach (NetworkInterface netInt in ni)
+            foreach (NetworkInterface netInt in interfaces)
             {
                 tb += netInt.GetIPv4Statistics().BytesReceived;
             }
@@ -98,7 +98,7 @@ namespace PriveRia
             Random rndbytes = new Random();
             byte[] arrbytes = new byte[3];
             rndbytes.NextBytes(arrbytes);
-            arrbytes = Task.Run(() => TryAddrndbts(arrbytes)).Result;
+            arrbytes = Task.Run(() => TryAddRandomBytes(arrbytes)).Result;
             string b16;
             string b16_2;
             string b16_3;
@@ -116,13 +116,13 @@ namespace PriveRia
             // Only the first call after startup may raise the baseline to the current value.
             if (Interlocked.CompareExchange(ref id, 2, 1) == 1)
             {
-                if (long.Parse(starterTime + b16bse, NumberStyles.HexNumber) > long.Parse(bse, NumberStyles.HexNumber))
-                    bse = starterTime + b16bse;
+                if (long.Parse(starterTime + b16bse, NumberStyles.HexNumber) > long.Parse(baseline, NumberStyles.HexNumber))
+                    baseline = starterTime + b16bse;
             }
-            string result = GenerateCode.FromId(Convert.ToString(Math.Abs(long.Parse(starterTime + b16bse, NumberStyles.HexNumber) - long.Parse(bse, NumberStyles.HexNumber)) + Thread.CurrentThread.ManagedThreadId, 16));
+            string result = GenerateCode.FromId(Convert.ToString(Math.Abs(long.Parse(starterTime + b16bse, NumberStyles.HexNumber) - long.Parse(baseline, NumberStyles.HexNumber)) + Thread.CurrentThread.ManagedThreadId, 16));
 
             // A repeated code gets leading "0"s until it is new, and is stored.
-            while (!rets.TryAdd(result, null))
+            while (!issuedCodes.TryAdd(result, null))
                 result = "0" + result;
 
             return result;
@@ -135,7 +135,7 @@ namespace PriveRia
         {
             long tb = 0;
 
-            foreach (NetworkInterface netInt in ni)
+            foreach (NetworkInterface netInt in interfaces)
             {
                 tb += netInt.GetIPv4Statistics().BytesReceived;
             }
@@ -145,7 +145,7 @@ namespace PriveRia
             Random rndbytes = new Random();
             byte[] arrbytes = new byte[3];
             rndbytes.NextBytes(arrbytes);
-            arrbytes = Task.Run(() => TryAddrndbts(arrbytes)).Result;
+            arrbytes = Task.Run(() => TryAddRandomBytes(arrbytes)).Result;
             string b16;
             string b16_2;
             string b16_3;
@@ -163,13 +163,13 @@ namespace PriveRia
 
             if (Interlocked.CompareExchange(ref id, 2, 1) == 1)
             {
-                if (long.Parse(starterTime + b16bse, NumberStyles.HexNumber) > long.Parse(bse, NumberStyles.HexNumber))
-                    bse = starterTime + b16bse;
+                if (long.Parse(starterTime + b16bse, NumberStyles.HexNumber) > long.Parse(baseline, NumberStyles.HexNumber))
+                    baseline = starterTime + b16bse;
             }
 
-            string result = GenerateCode.FromIdL(Convert.ToString(Math.Abs(long.Parse(starterTime + b16bse, NumberStyles.HexNumber) - long.Parse(bse, NumberStyles.HexNumber)) + Thread.CurrentThread.ManagedThreadId, 16),length);
+            string result = GenerateCode.FromIdL(Convert.ToString(Math.Abs(long.Parse(starterTime + b16bse, NumberStyles.HexNumber) - long.Parse(baseline, NumberStyles.HexNumber)) + Thread.CurrentThread.ManagedThreadId, 16),length);
 
-            while (!rets.TryAdd(result, null))
+            while (!issuedCodes.TryAdd(result, null))
                 result = "0" + result;
 
             return result;
@@ -182,7 +182,7 @@ namespace PriveRia
         {
             long tb = 0;
 
-            foreach (NetworkInterface netInt in ni)
+            foreach (NetworkInterface netInt in interfaces)
             {
                 tb += netInt.GetIPv4Statistics().BytesReceived;
             }
@@ -192,7 +192,7 @@ namespace PriveRia
             Random rndbytes = new Random();
             byte[] arrbytes = new byte[3];
             rndbytes.NextBytes(arrbytes);
-            arrbytes = Task.Run(() => TryAddrndbts(arrbytes)).Result;
+            arrbytes = Task.Run(() => TryAddRandomBytes(arrbytes)).Result;
             string b16;
             string b16_2;
             string b16_3;
@@ -209,8 +209,8 @@ namespace PriveRia
             if (Interlocked.CompareExchange(ref id, 2, 1) == 1)
             {
                 // A leading "0" keeps a first hex digit of 8 or more from reading as a sign.
-                if (BigInteger.Parse("0" + starterTime + b16bse, NumberStyles.HexNumber) > BigInteger.Parse("0" + bse, NumberStyles.HexNumber))
-                    bse = starterTime + b16bse;
+                if (BigInteger.Parse("0" + starterTime + b16bse, NumberStyles.HexNumber) > BigInteger.Parse("0" + baseline, NumberStyles.HexNumber))
+                    baseline = starterTime + b16bse;
             }
 
             BigInteger number = BigInteger.Parse("0" + starterTime + b16bse, NumberStyles.HexNumber);
@@ -220,7 +220,7 @@ namespace PriveRia
 
             string result = GenerateCode.ForPharms(number.ToString());
 
-            while (!rets.TryAdd(result, null))
+            while (!issuedCodes.TryAdd(result, null))
                 result = "0" + result;
 
             return "_" + result;
