@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
-using System.Text;
 
 namespace PriveRia
 {
@@ -23,7 +21,6 @@ namespace PriveRia
             if (id == null)
                 return ret;
 
-            var bytes = Encoding.UTF8.GetBytes(ret);
             int count = ret.Length;
             // Long ids keep characters 0-3 and 9-11, skipping the middle. For "0123456789AB" that
             // gives "0123" + "9AB".
@@ -73,7 +70,7 @@ namespace PriveRia
                 {
                     // Start of the tail copy. For count 9 this is 9 - 5 - 1 = 3, so characters 3
                     // to 7 are used and the last character is dropped.
-                    int jp = count - ((7 - ost)) - 1;
+                    int jp = count - (7 - ost) - 1;
                     arr[ost + i] = ret.ToCharArray()[jp + i];
                 }
 
@@ -95,7 +92,6 @@ namespace PriveRia
             if (id == null)
                 return ret;
 
-            var bytes = Encoding.UTF8.GetBytes(ret);
             int count = ret.Length;
             if (count >= 12)
             {
@@ -141,7 +137,7 @@ namespace PriveRia
                 }
                 for (int i = 0; i < lenght - ost; i++)
                 {
-                    int jp = count - ((lenght - ost)) - 1;
+                    int jp = count - (lenght - ost) - 1;
                     arr[ost + i] = ret.ToCharArray()[jp + i];
                 }
 
@@ -162,7 +158,6 @@ namespace PriveRia
             if (id == null)
                 return ret;
 
-            var bytes = Encoding.UTF8.GetBytes(ret);
             int count = ret.Length;
             if (count >= 12)
             {
@@ -215,7 +210,7 @@ namespace PriveRia
                 }
                 for (int i = 0; i < 7 - ost; i++)
                 {
-                    int jp = count - ((7 - ost)) - 1;
+                    int jp = count - (7 - ost) - 1;
                     arr[ost + i] = ret.ToCharArray()[jp + i];
                 }
 
@@ -247,14 +242,12 @@ namespace PriveRia
                     int num = numb;
                     List<char> resl = new List<char>();
 
-                    int i = 0;
                     // Digits are collected least significant first, then reversed.
                     while ( num > 32 )
                     {
                         res = num % 33;
                         num = num / 33;
                         resl.Add(ConverterBase.Base[res]);
-                        i++;
                     }
 
                     // last add
@@ -278,13 +271,11 @@ namespace PriveRia
                         int num = numb;
                         List<char> resl = new List<char>();
 
-                        int i = 0;
                         while (num > 32)
                         {
                             res = num % 33;
                             num = num / 33;
                             resl.Add(ConverterBase.Base[res]);
-                            i++;
                         }
 
                         // last add
@@ -326,13 +317,11 @@ namespace PriveRia
                     long num = numb;
                     List<char> resl = new List<char>();
 
-                    int i = 0;
                     while (num > 32)
                     {
                         res = num % 33;
                         num = num / 33;
                         resl.Add(ConverterBase.Base[res]);
-                        i++;
                     }
 
                     // last add
@@ -354,13 +343,11 @@ namespace PriveRia
                         long num = numb;
                         List<char> resl = new List<char>();
 
-                        int i = 0;
                         while (num > 32)
                         {
                             res = num % 33;
                             num = num / 33;
                             resl.Add(ConverterBase.Base[res]);
-                            i++;
                         }
 
                         // last add
@@ -384,13 +371,11 @@ namespace PriveRia
                         long num = numb;
                         List<char> resl = new List<char>();
 
-                        int i = 0;
                         while (num > 32)
                         {
                             res = num % 33;
                             num = num / 33;
                             resl.Add(ConverterBase.Base[res]);
-                            i++;
                         }
 
                         // last add

@@ -101,10 +101,9 @@ namespace PriveRia
             }
 
             // save in image
-            var destination = code.FilePath;
             // The file is written only when Save is set. Its path comes from FilePath.
             if(code.Save)
-                File.WriteAllBytes(destination, Convert.FromBase64String(base64.Replace("data:image/png;base64,", "")));
+                File.WriteAllBytes(code.FilePath, Convert.FromBase64String(base64.Replace("data:image/png;base64,", "")));
         }
 
         //----------------------
@@ -166,8 +165,7 @@ namespace PriveRia
             if (id != null)
                 code.Id = id;
 
-            // This always ends up equal to Save.
-            code.Save = Save ? Save : code.Save;
+            code.Save = Save;
             code.FilePath = Save ? code.FilePath : null;
 
             GenerateQr(ref code);
@@ -181,7 +179,7 @@ namespace PriveRia
             if (id != null)
                 code.Id = id;
 
-            code.Save = Save ? Save : code.Save;
+            code.Save = Save;
             // A null or empty path falls back to the default full path.
             code.FilePath = Save ? (filepath == null || filepath == "" ? code.FilePath : filepath) : null;
 

@@ -216,7 +216,7 @@ namespace PriveRia
             BigInteger number = BigInteger.Parse("0" + starterTime + b16bse, NumberStyles.HexNumber);
             number = BigInteger.Abs(number);
 
-            number = number + (BigInteger)Thread.CurrentThread.ManagedThreadId;
+            number = number + Thread.CurrentThread.ManagedThreadId;
 
             string result = GenerateCode.ForPharms(number.ToString());
 
